@@ -12,10 +12,10 @@ namespace Tests
         public void ShowLogAppendsSessionIdAndMessage()
         {
             string message = "test " + Guid.NewGuid();
-            Tools.ShowLog(message, "42", false);
+            Tools.ShowLog(message, "session-7", false);
 
             string last = File.ReadLines(Path.Combine(Path.GetTempPath(), "TransformNotifier.log")).Last();
-            Assert.Contains("42", last);
+            Assert.Contains("session-7", last);
             Assert.EndsWith(message, last);
         }
     }
