@@ -55,7 +55,7 @@ namespace TransformNotifier
                 "A02",
                 "A10",
                 "A11"}},
-            {1024,new List<string>(){ "With its G-sensor technology, BRIVERIA FlipLock detects the notebook mode automatically. When you switch the notebook to tablet mode, the physical keyboard and touch pad will be disabled for you to use the touchscreen conveniently . While on Notebook mode, the physical keyboard and touch pad are enabled again.",
+            {_defaultId,new List<string>(){ "With its G-sensor technology, BRIVERIA FlipLock detects the notebook mode automatically. When you switch the notebook to tablet mode, the physical keyboard and touch pad will be disabled for you to use the touchscreen conveniently . While on Notebook mode, the physical keyboard and touch pad are enabled again.",
                 "Close the notification",
                 "Enable the keyboard and restore the settings of touch pad",
                 "Disable the keyboard and touch pad"}},
