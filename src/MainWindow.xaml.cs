@@ -239,8 +239,7 @@ namespace TransformNotifier
             try
             {
                 CultureInfo ci = System.Threading.Thread.CurrentThread.CurrentCulture;
-                int langid = ci.LCID;
-                Dictionary<string, string> dictionary = GetStrings(langid);
+                Dictionary<string, string> dictionary = GetStrings(ci.LCID);
                 string result;
                 if (dictionary.TryGetValue("A10", out result))
                     _strNb = result;
@@ -271,8 +270,7 @@ namespace TransformNotifier
             try
             {
                 string[] argsEnv = Environment.GetCommandLineArgs();
-                var len = argsEnv.Length;
-                if (len > 1)
+                if (argsEnv.Length > 1)
                     args = argsEnv[1];
                 else
                     args = null;
