@@ -22,7 +22,7 @@ namespace TransformNotifier
     {
         /// <summary>
         /// Fallback dictionary key, used when the current culture's LCID has no entry. It must stay
-        /// a key of dic, or GetStrings returns an empty map.
+        /// a key of _languageStrings, or GetStrings returns an empty map.
         /// </summary>
         private const int _defaultId = 1024;
 		
@@ -31,13 +31,13 @@ namespace TransformNotifier
         /// two body strings.
         /// </summary>
         private String _toastTitle = "BRIVERIA FlipLock";
-        private String _strNb = "Open keyboard, touch pad functions.";
-        private String _strTb = "Close keyboard, touch pad functions.";
+        private String _notebookText = "Open keyboard, touch pad functions.";
+        private String _tabletText = "Close keyboard, touch pad functions.";
 
         /// <summary>
         /// Body text of the current toast, kept so ToastFailed can resend the same message.
         /// </summary>
-        private String _str;
+        private String _toastText;
 
         /// <summary>
         /// Retry budget for failed toasts. With 3, ToastFailed re-shows after the first three
@@ -50,7 +50,7 @@ namespace TransformNotifier
         /// matched to those keys by position, so the order of each list must follow key 0. Only the
         /// texts at positions 2 and 3 ("A10", "A11") are read.
         /// </summary>
-        private Dictionary<int, List<string>> dic = new Dictionary<int, List<string>>() {
+        private Dictionary<int, List<string>> _languageStrings = new Dictionary<int, List<string>>() {
             {0,new List<string>(){ "A01",
                 "A02",
                 "A10",
@@ -148,8 +148,8 @@ namespace TransformNotifier
             Tools.ShowLog("TransformNotifier start", System.Diagnostics.Process.GetCurrentProcess().SessionId.ToString(),false);
             if (SettingShowToast())
             {
-                // Must run before the argument switch, so that _strNb and _strTb already hold the
-                // localized text when the argument is mapped.
+                // Must run before the argument switch, so that _notebookText and _tabletText already
+                // hold the localized text when the argument is mapped.
                 SetupStringLanguage();
                 Tools.ShowLog("TransformNotifier SettingShowToast:true", System.Diagnostics.Process.GetCurrentProcess().SessionId.ToString(),false);
                 try
@@ -172,14 +172,14 @@ namespace TransformNotifier
                     switch (args)
                     {
                         case "notebook":
-                            args = _strNb;
+                            args = _notebookText;
                             break;
                         case "tablet":
-                            args = _strTb;
+                            args = _tabletText;
                             break;
                     }
 
-                    _str = args;
+                    _toastText = args;
 
                     ShowToast(_toastTitle, args);
 
@@ -203,15 +203,15 @@ namespace TransformNotifier
         /// empty if neither entry nor key 0 is found, because the exception is swallowed.
         /// </summary>
         public Dictionary<string, string> GetStrings(int languageId) {
-            Dictionary<string, string> r = new Dictionary<string, string>();
+            Dictionary<string, string> strings = new Dictionary<string, string>();
             try
             {
                 List<string> list;
-                if (!dic.TryGetValue(languageId, out list))
-                    dic.TryGetValue(_defaultId, out list);
+                if (!_languageStrings.TryGetValue(languageId, out list))
+                    _languageStrings.TryGetValue(_defaultId, out list);
 
                 List<string> keyList;
-                dic.TryGetValue(0, out keyList);
+                _languageStrings.TryGetValue(0, out keyList);
 
                           
                 // Loops over the language list, not the key list. Items past the end of the key
@@ -220,7 +220,7 @@ namespace TransformNotifier
                 for (int i = 0; i < list.Count;i++){
                     try
                     {
-                        r.Add(keyList[i], list[i]);
+                        strings.Add(keyList[i], list[i]);
                     }
                     catch (Exception) { }
                    
@@ -228,7 +228,7 @@ namespace TransformNotifier
                
             }
             catch (Exception) { }
-            return r;
+            return strings;
         }
 
         /// <summary>
@@ -242,10 +242,10 @@ namespace TransformNotifier
                 Dictionary<string, string> dictionary = GetStrings(ci.LCID);
                 string result;
                 if (dictionary.TryGetValue("A10", out result))
-                    _strNb = result;
+                    _notebookText = result;
 
                 if (dictionary.TryGetValue("A11", out result))
-                    _strTb = result;
+                    _tabletText = result;
             }
             catch (Exception)
             {
@@ -356,7 +356,7 @@ namespace TransformNotifier
                 // The decrement happens after the comparison. With _counter at 3, the checks see
                 // 3, 2 and 1 and retry, then see 0 and close.
                 if (_counter-- > 0)
-                    ShowToast(_toastTitle, _str);
+                    ShowToast(_toastTitle, _toastText);
                 else
                     Dispatcher.Invoke(() =>
                     {
@@ -377,7 +377,7 @@ namespace TransformNotifier
 
         }
 
-        public void ShowToast(string toastTitle, string str)
+        public void ShowToast(string toastTitle, string toastText)
         {
             try
             {
@@ -389,7 +389,7 @@ namespace TransformNotifier
 
                 var texts = toastXml.GetElementsByTagName("text");
                 texts[0].AppendChild(toastXml.CreateTextNode(toastTitle));
-                texts[1].AppendChild(toastXml.CreateTextNode(str));
+                texts[1].AppendChild(toastXml.CreateTextNode(toastText));
                 string imgPath = "file:///" + Path.GetDirectoryName(System.Reflection.Assembly.GetEntryAssembly().Location) + @"\image_Plug in_1024x1024_1.png";
                 var images = toastXml.GetElementsByTagName("image");
                 images[0].Attributes.GetNamedItem("src").NodeValue = imgPath;
